@@ -79,15 +79,15 @@ public partial class App : Application
             return;
         }
 
+        // 設定
+        ChatDeAI.Properties.Settings.Default.LoadSetting();
+
         // カレントパス
         if (Directory.Exists(Settings.Default.CurrentFolder))
         {
-            // The saved folder is applied only while it still exists, and before LoadSetting runs.
+            // The saved folder is applied only while it still exists, after LoadSetting has read it.
             Directory.SetCurrentDirectory(Settings.Default.CurrentFolder);
         }
-
-        // 設定
-        ChatDeAI.Properties.Settings.Default.LoadSetting();
 
         // Claudia は環境変数にキーを登録しておく
         if (!string.IsNullOrEmpty(Settings.Default.ClaudiaKey))

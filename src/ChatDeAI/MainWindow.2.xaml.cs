@@ -63,6 +63,8 @@ namespace ChatDeAI
         public MainWindow()
         {
             InitializeComponent();
+            SystemMenu.CustomPopupPlacementCallback = placePopup;
+            PopupMenu.CustomPopupPlacementCallback = placeMenu;
 
             //init
             Loaded += MainWindow_Loaded;
@@ -167,10 +169,11 @@ namespace ChatDeAI
             }
             CommandIcon(icon, false);
 
-            // Without an OpenAI key, the next input is taken as the key.
-            if (String.IsNullOrEmpty(Properties.Settings.Default.APIKey))
+            // Without a key for the current mode, the next input is taken as the key.
+            bool gpt = Properties.Settings.Default.GPTMode;
+            if (String.IsNullOrEmpty(gpt ? Properties.Settings.Default.APIKey : Properties.Settings.Default.ClaudiaKey))
             {
-                Reply(Properties.Resources.W_APIKey);
+                Reply(gpt ? Properties.Resources.W_APIKey : Properties.Resources.W_ClaudiaKey);
                 _setOpenAIKey = true;
             }
             else

@@ -94,10 +94,10 @@ namespace ChatDeAI
                 }
                 else
                 {
-                    // Needs Owner to be set before showing. Here the half-difference is multiplied
-                    // by dpi, not divided as in the branch above.
-                    Left = Owner.Left + (Owner.Width - ActualWidth) / 2 * dpi;
-                    Top = Owner.Top + (Owner.Height - ActualHeight) / 2 * dpi;
+                    // Needs Owner to be set before showing. All of these are in DIPs already, so
+                    // no dpi scaling is applied.
+                    Left = Owner.Left + (Owner.Width - ActualWidth) / 2;
+                    Top = Owner.Top + (Owner.Height - ActualHeight) / 2;
                 }
 
                 // 初期化完了
@@ -314,7 +314,8 @@ namespace ChatDeAI
                 return;
             }
 
-            // These send Name, not Code; a colour added by ColorUpdate has an empty name.
+            // These send Name, not Code; a colour added by ColorUpdate is named by its code
+            // ("#rrggbb"), so every Name converts back to its colour.
             ColorData? data1 = backColor.SelectedItem as ColorData;
             ColorData? data2 = inpBColor.SelectedItem as ColorData;
             ColorData? data3 = outBColor.SelectedItem as ColorData;
