@@ -3,6 +3,7 @@
 // official Anthropic SDK (NuGet package "Anthropic"); the key comes from ANTHROPIC_API_KEY.
 namespace Claudia;
 
+using System.Text;
 using Sdk = global::Anthropic.Models.Messages;
 
 /// <summary>Claude の API クライアント(キーは環境変数 ANTHROPIC_API_KEY)</summary>
@@ -35,12 +36,12 @@ public class Messages
             }).ToList(),
         };
         var message = await _client.Messages.Create(parameters, cancellationToken);
-        var texts = new List<string>();
+        var texts = new StringBuilder();
         foreach (var block in message.Content)
         {
-            if (block.TryPickText(out var text)) texts.Add(text.Text);
+            if (block.TryPickText(out var text)) texts.Append(text.Text);
         }
-        return new MessageResponse(texts);
+        return new MessageResponse(texts.ToString());
     }
 }
 
@@ -72,9 +73,7 @@ public class Content
 }
 
 /// <summary>応答(ToString() は応答のテキスト)</summary>
-public class MessageResponse(IReadOnlyList<string> texts)
+public class MessageResponse(string text)
 {
-    public IReadOnlyList<string> Texts { get; } = texts;
-
-    public override string ToString() => string.Concat(Texts);
+    public override string ToString() => text;
 }
