@@ -591,7 +591,8 @@ namespace ChatDeAI
         }
         private void Send(String command)
         {
-            String html = HtmlEncode(command);
+            // A key typed at the key prompt is shown masked, so it never reaches the transcript.
+            String html = HtmlEncode(_setOpenAIKey ? new String('*', command.Length) : command);
             DateTime dt = DateTime.Now;
 
             //message viewer
@@ -600,8 +601,8 @@ namespace ChatDeAI
             text += TextUtility.Wrap(html, "", (int)(Width*0.10d)).Replace("\r\n", "<br>");
             text += "</pre></div>";
 
-            // The prompt bubble is shown before Check runs, so commands, colour codes and keys
-            // also appear in the transcript.
+            // The prompt bubble is shown before Check runs, so commands and colour codes also
+            // appear in the transcript.
             Message(text);
 
             if (Check(ref command)) return;
