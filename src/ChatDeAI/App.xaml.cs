@@ -147,7 +147,7 @@ public partial class App : Application
         var kv = new VersionInfo
         {
             Title = $"{ChatDeAI.Properties.Resources.AppName} Version {vi.Major}.{vi.Minor}",
-            Version = vi.Major + vi.Minor / 10.0, // ストアで使われる番号
+            Version = double.Parse($"{vi.Major}.{vi.Minor}", System.Globalization.CultureInfo.InvariantCulture), // ストアで使われる番号
             VectorUrl = "https://www.vector.co.jp/soft/winnt/net/se526381.html",
             Copyright = "Copyright 2024.",
             IconImage = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Resources/icon.ico")),
