@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Windows;
 using System.Xml;
 using Libs = ControlLibrary.Libs;
+using MsgBox = ControlLibrary.MsgBox;
 using ViewModelBase = ControlLibrary.ViewModelBase;
 
 namespace ChatDeAI.Properties {
@@ -91,9 +93,9 @@ namespace ChatDeAI.Properties {
             string xmlPath = Path.Combine(App.WorkPath, _strFileName);
             try
             {
-                // This overwrites the file in place, so an exception partway through can leave a
-                // truncated file, which makes the next load fall back.
-                using (XmlWriter writer = XmlWriter.Create(xmlPath, settings))
+                // The settings go to a temporary file that then replaces the old one, so an
+                // exception partway through leaves the last saved file as it was.
+                using (XmlWriter writer = XmlWriter.Create(xmlPath + ".tmp", settings))
                 {
                     //ドキュメント作成
                     writer.WriteStartElement("Settings");       //Settingsの開始タグ
@@ -116,8 +118,12 @@ namespace ChatDeAI.Properties {
 
                     writer.WriteEndElement();                   //Settingsの終了タグ
                 }
+                File.Move(xmlPath + ".tmp", xmlPath, true);
             }
-            catch { }
+            catch (Exception e)
+            {
+                MsgBox.Show(App.Current.MainWindow, e.Message, Resources.AppName, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         // 設定をセットする
