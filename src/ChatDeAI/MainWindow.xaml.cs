@@ -191,23 +191,23 @@ namespace ChatDeAI
         }
         private void Restores_Click(object sender, RoutedEventArgs e)
         {
-            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, (IntPtr)Win32API.SC_RESTORE, IntPtr.Zero);
+            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, Win32API.SC_RESTORE, IntPtr.Zero);
         }
         private void Move_Click(object sender, RoutedEventArgs e)
         {
-            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, (IntPtr)Win32API.SC_MOVE, IntPtr.Zero);
+            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, Win32API.SC_MOVE, IntPtr.Zero);
         }
         private void Size_Click(object sender, RoutedEventArgs e)
         {
-            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, (IntPtr)Win32API.SC_SIZE, IntPtr.Zero);
+            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, Win32API.SC_SIZE, IntPtr.Zero);
         }
         private void Minimum_Click(object sender, RoutedEventArgs e)
         {
-            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, (IntPtr)Win32API.SC_MINIMIZE, IntPtr.Zero);
+            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, Win32API.SC_MINIMIZE, IntPtr.Zero);
         }
         private void Maximum_Click(object sender, RoutedEventArgs e)
         {
-            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, (IntPtr)Win32API.SC_MAXIMIZE, IntPtr.Zero);
+            Win32API.SendMessage(this.Handle, Win32API.WM_SYSCOMMAND, Win32API.SC_MAXIMIZE, IntPtr.Zero);
         }
         private void Version_Click(object sender, RoutedEventArgs e)
         {
@@ -325,7 +325,7 @@ namespace ChatDeAI
                 return;
             }, msg, wParam, ref handled);
             // DPI-change messages are marked handled and not passed on.
-            if ((UInt32)DpiHelper.DpiChanged == msg)
+            if (DpiHelper.DpiChanged == msg)
             {
                 handled = true;
                 return IntPtr.Zero;

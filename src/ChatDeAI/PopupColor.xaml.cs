@@ -250,20 +250,20 @@ namespace ChatDeAI
             if (e.element is not ComboBox cmb) return;
 
             // コンボボックスを更新
-            ColorUpdate(cmb, (Color)e.color);
+            ColorUpdate(cmb, e.color);
 
             // MainWindowに色変更を設定
             MainWindow? main = Application.Current.MainWindow as MainWindow;
             switch (cmb.Name)
             {
                 case "backColor":
-                    main?.ChangeBackColor((Color)e.color);
+                    main?.ChangeBackColor(e.color);
                     break;
                 case "inpBColor":
-                    main?.ChangeInpBColor((Color)e.color);
+                    main?.ChangeInpBColor(e.color);
                     break;
                 case "outBColor":
-                    main?.ChangeOutBColor((Color)e.color);
+                    main?.ChangeOutBColor(e.color);
                     break;
                 default:
                     break;
