@@ -43,10 +43,9 @@ public partial class App : Application
 
         // 起動時引数を処理する
         var culture = string.Empty;
-        var cmm = "";
         // The /ja and /en switches are consumed here. Every other argument overwrites Start, so
         // only the last one is kept.
-        foreach (string arg in Libs.ArgumentSplit(e.Args, ArgsURL, out cmm))
+        foreach (string arg in Libs.ArgumentSplit(e.Args, ArgsURL, out _))
         {
             // 国際化
             switch (arg.ToLower())
@@ -123,7 +122,7 @@ public partial class App : Application
         {
             // Only whether this throws matters here. Exceptions other than runtime-not-found
             // propagate.
-            var version = CoreWebView2Environment.GetAvailableBrowserVersionString();
+            CoreWebView2Environment.GetAvailableBrowserVersionString();
 
             // ここに来たら何かインストール済みらしい
         }

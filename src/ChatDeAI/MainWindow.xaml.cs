@@ -855,7 +855,7 @@ namespace ChatDeAI
         }
         private void ControlBkColor(Color back)
         {
-            Brush backColor = enter.Background = back1.Background = new SolidColorBrush(back);
+            enter.Background = back1.Background = new SolidColorBrush(back);
         }
         public async void ResetBackColor()
         {

@@ -62,11 +62,10 @@ namespace ChatDeAI.Properties {
                     {
                         using (var reader = new StreamReader(stream, Encoding.UTF8))
                         {
-                            var T_txt = reader.ReadToEnd();
                             using (var writer = new StreamWriter(path))
                             {
                                 // WriteLine adds a trailing newline to the extracted text.
-                                writer.WriteLine(T_txt);
+                                writer.WriteLine(reader.ReadToEnd());
                             }
                         }
                     }
@@ -88,7 +87,7 @@ namespace ChatDeAI.Properties {
 
             var settings = new XmlWriterSettings();
             settings.Indent = true;                         //改行して保存(する場合はtrue)
-            settings.IndentChars = ("    ");              //インデントに使う文字列※スペース4つ
+            settings.IndentChars = "    ";                //インデントに使う文字列※スペース4つ
 
             string xmlPath = Path.Combine(App.WorkPath, _strFileName);
             try
