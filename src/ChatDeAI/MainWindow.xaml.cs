@@ -460,7 +460,7 @@ namespace ChatDeAI
         /// Clamps to the range and sets the factor as a fraction. 300 becomes 240, which gives 2.4,
         /// and 20 becomes 40, which gives 0.4.
         /// </summary>
-        private int Zoom(int zoom, int max = 240, int min = 40)
+        private int Zoom(int zoom, int max = MaxScale, int min = MinScale)
         {
             if (max < zoom) zoom = max;
             if (min > zoom) zoom = min;
