@@ -44,7 +44,7 @@ namespace ChatDeAI
         private BindData _bindData;
         private bool _isPrintToPdfInProgress = false;
         private bool _setOpenAIKey = false;
-        private bool _setCharcter = false;
+        private bool _setCharacter = false;
         private bool _imageMode = false;
 
         private IntPtr Handle => new WindowInteropHelper(this).Handle;
@@ -677,7 +677,7 @@ namespace ChatDeAI
 
                 case "-char":
                     Reply(Properties.Resources.M_Character);
-                    _setCharcter = true;
+                    _setCharacter = true;
                     break;
 
                 case "-gptmode":
@@ -722,9 +722,9 @@ namespace ChatDeAI
                         command = GreetingMsg();
                         _setOpenAIKey = false;
                     }
-                    if (_setCharcter)
+                    if (_setCharacter)
                     {
-                        _setCharcter = false;
+                        _setCharacter = false;
                         // The literal "reset" clears the persona instead of storing it.
                         if ("reset" == command)
                         {
