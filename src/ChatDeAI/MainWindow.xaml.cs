@@ -43,7 +43,7 @@ namespace ChatDeAI
 
         private BindData _bindData;
         private bool _isPrintToPdfInProgress = false;
-        private bool _setOpenAIKey = false;
+        private bool _setKey = false;
         private bool _setCharacter = false;
         private bool _imageMode = false;
 
@@ -174,7 +174,7 @@ namespace ChatDeAI
             if (String.IsNullOrEmpty(gpt ? Properties.Settings.Default.APIKey : Properties.Settings.Default.ClaudiaKey))
             {
                 Reply(gpt ? Properties.Resources.W_APIKey : Properties.Resources.W_ClaudiaKey);
-                _setOpenAIKey = true;
+                _setKey = true;
             }
             else
             {
@@ -592,7 +592,7 @@ namespace ChatDeAI
         private void Send(String command)
         {
             // A key typed at the key prompt is shown masked, so it never reaches the transcript.
-            String html = HtmlEncode(_setOpenAIKey ? new String('*', command.Length) : command);
+            String html = HtmlEncode(_setKey ? new String('*', command.Length) : command);
             DateTime dt = DateTime.Now;
 
             //message viewer
@@ -672,7 +672,7 @@ namespace ChatDeAI
 
                 case "-key":
                     Reply(Properties.Settings.Default.GPTMode ? Properties.Resources.W_APIKey : Properties.Resources.W_ClaudiaKey);
-                    _setOpenAIKey = true;
+                    _setKey = true;
                     break;
 
                 case "-char":
@@ -697,7 +697,7 @@ namespace ChatDeAI
 
                 default:
                     cmd = false;
-                    if (_setOpenAIKey)
+                    if (_setKey)
                     {
                         // Keys must start with "sk-" unless Shift is held, which lets keys of
                         // other formats through.
@@ -720,7 +720,7 @@ namespace ChatDeAI
                         // After a key is stored, the greeting text becomes the prompt. Because cmd
                         // is false, it is sent to the service as a first request.
                         command = GreetingMsg();
-                        _setOpenAIKey = false;
+                        _setKey = false;
                     }
                     if (_setCharacter)
                     {
