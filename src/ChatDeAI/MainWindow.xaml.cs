@@ -80,21 +80,21 @@ namespace ChatDeAI
             _bindData.ZoomStep   = ScaleStp;
 
             // True on Windows versions below 10, where the zoom title needs a different margin.
-            bool svs = 10 > Environment.OSVersion.Version.Major;
+            bool beforeWindows10 = 10 > Environment.OSVersion.Version.Major;
             // Layout widths and margins depend on the UI language, with separate values for
             // English.
             if (Properties.Resources.Culture.Name.StartsWith("en"))
             {
                 _bindData.MenuWidth  = 160;
                 _bindData.ZoomWidth  = 120;
-                _bindData.ZoomTitle  = svs ? new Thickness(0, 0, 0, 0) : new Thickness(30, 0, 0, 0);
+                _bindData.ZoomTitle  = beforeWindows10 ? new Thickness(0, 0, 0, 0) : new Thickness(30, 0, 0, 0);
                 _bindData.ZoomSlider = new Thickness(30, 5, 5, 5);
             }
             else
             {
                 _bindData.MenuWidth  = 140;
                 _bindData.ZoomWidth  = 120;
-                _bindData.ZoomTitle  = svs ? new Thickness(-2, 0, 0, 0) : new Thickness(2, 0, 0, 0);
+                _bindData.ZoomTitle  = beforeWindows10 ? new Thickness(-2, 0, 0, 0) : new Thickness(2, 0, 0, 0);
                 _bindData.ZoomSlider = new Thickness(5, 5, 5, 5);
             }
             _bindData.PropertyChanged += bindDataPropertyChanged;
@@ -534,9 +534,9 @@ namespace ChatDeAI
                     String OUTBC = $"background: {OutBColor}";
                     String OUTBL = $"border-right: 18px solid {OutBColor}";
 
-                    int midle = head.IndexOf(");", offset);
+                    int urlEnd = head.IndexOf(");", offset);
                     int front = "url(".Length;
-                    head = head.Remove(offset + front, midle - (offset + front)).Insert(offset + front, CommandImage);
+                    head = head.Remove(offset + front, urlEnd - (offset + front)).Insert(offset + front, CommandImage);
                     // These replacements match the page's built-in default colour literals
                     // exactly. They only take effect while the stylesheet text still contains
                     // those exact strings.
