@@ -22,8 +22,7 @@ namespace ChatDeAI
         #region 定義
 
         /// <summary>
-        /// Declared but not referenced by the code shown here; returns a bool for a colour code
-        /// string.
+        /// Declared but not referenced; returns a bool for a colour code string.
         /// </summary>
         public delegate bool ChangeFunction(string code);
 

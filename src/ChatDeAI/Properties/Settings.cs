@@ -13,7 +13,7 @@ namespace ChatDeAI.Properties {
 
     /// <summary>
     /// Singleton settings store persisted as XML in the work folder; Default is the only instance
-    /// the shown code uses.
+    /// the program uses.
     /// </summary>
     internal sealed class Settings : ViewModelBase {
         private static Settings defaultInstance = new Settings();
